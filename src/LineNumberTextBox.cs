@@ -46,11 +46,11 @@ namespace Sydatra.WPFControl
 
 
         /// <summary>
-        /// Reads WaterTextProperty; ToString throws if the value has been set to null.
+        /// Reads WaterTextProperty; a value set to null reads as null.
         /// </summary>
         public string Watermark
         {
-            get { return this.GetValue(WaterTextProperty).ToString(); }
+            get { return (string)this.GetValue(WaterTextProperty); }
             set { this.SetValue(WaterTextProperty, value); }
         }
 
@@ -61,7 +61,8 @@ namespace Sydatra.WPFControl
 
         /// <summary>
         /// Cleared around every document edit made by this class so that OnTextChanged skips both
-        /// the base handler and the recount while those edits run.
+        /// the base handler and the recount while those edits run; AddText and AddDistinctText
+        /// recount once afterwards themselves, unless the placeholder is still in the document.
         /// </summary>
         bool isTextChangedFireByUI = true;
 
@@ -205,6 +206,8 @@ namespace Sydatra.WPFControl
                     this.AppendText(text);
                 else
                     this.AppendText(Environment.NewLine + text);
+            if (!this.Document.Blocks.Contains(graphTitle))
+                LineNumbers();
             isTextChangedFireByUI = true;
         }
 
@@ -220,6 +223,8 @@ namespace Sydatra.WPFControl
                 this.AppendText(text);
             else
                 this.AppendText(Environment.NewLine + text);
+            if (!this.Document.Blocks.Contains(graphTitle))
+                LineNumbers();
             isTextChangedFireByUI = true;
         }
 
