@@ -56,7 +56,7 @@ namespace DevExpress.Xpf.Grid
 
         public MultiSelectMode SelectionMode { get; set; }
 
-        public TableView View { get; set; } = new TableView();
+        public TableView View { get; } = new TableView();
 
         // Declared for handlers to attach to; with no rows, this stand-in never raises it.
 #pragma warning disable CS0067
