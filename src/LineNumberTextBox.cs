@@ -16,7 +16,7 @@ namespace Sydatra.WPFControl
     public class LineNumberTextBox : RichTextBox
     {
         Paragraph graphTitle;
-        Paragraph graphContent;
+        Block graphContent;
 
         /// <summary>
         /// Holds the line-number text: empty when there is no content, "1" for a single block,
@@ -129,7 +129,7 @@ namespace Sydatra.WPFControl
             {
                 // Editing can replace the first paragraph, so the field is refreshed from the
                 // document before its text is measured.
-                graphContent = this.Document.Blocks.FirstBlock as Paragraph;
+                graphContent = this.Document.Blocks.FirstBlock;
                 TextRange textRange = new TextRange(graphContent.ContentStart, this.Document.ContentEnd);
                 if (textRange.Text.Trim().Length == 0)
                 {
@@ -171,15 +171,19 @@ namespace Sydatra.WPFControl
                 }
                 else
                 {
-                    // The only block is a paragraph created by editing, so it becomes graphContent
-                    // and loses its default margin.
-                    graphContent = this.Document.Blocks.FirstBlock as Paragraph;
+                    // The only block was created by editing (a paragraph, or a list from toggling
+                    // bullets), so it becomes graphContent and loses its default margin.
+                    graphContent = this.Document.Blocks.FirstBlock;
                     graphContent.Margin = new Thickness(0);
                     this.SetValue(BindableLineCountProperty, "1");
                 }
             }
             else
             {
+                // Pasting several paragraphs over everything replaces the content paragraph, so
+                // graphContent is refreshed from the document.
+                if (!this.Document.Blocks.Contains(graphContent))
+                    graphContent = this.Document.Blocks.FirstBlock;
                 // Each block counts as one line; for example, 3 blocks give "1\r\n2\r\n3\r\n".
                 StringBuilder sb = new StringBuilder();
                 for (int i = 0; i < this.Document.Blocks.Count; i++)
